@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using CommonTools.Application;
 using System.IO;
-using ArchiveManager;
 using System.Xml;
 using System.Xml.Schema;
 using Ionic.Zip;
@@ -88,6 +87,7 @@ namespace CommonTools.IO
         public FilesManager(string appId)
         {
             _strDataFolderAbsolutePath = ApplicationInformation.GetAppInformation(_DEFAULT_VENDOR_NAME, appId, _APP_DATA_KEY);
+            _strFileTempFolderAbsolutePath = ApplicationInformation.GetAppInformation(_DEFAULT_VENDOR_NAME, appId, _APP_TEMP_KEY);
             Initialize(appId);
          
         }
@@ -228,6 +228,7 @@ namespace CommonTools.IO
                 {
                     readerSettings.ValidationEventHandler += new ValidationEventHandler(readerSettings_ValidationEventHandler);
                 }
+                readerSettings.ValidationType = ValidationType.Schema;
                 readerSettings.CloseInput = true;
             }
             return readerSettings;
@@ -341,6 +342,11 @@ namespace CommonTools.IO
 
         public void DisposeZipFile()
         {
+            if (_zippedFile != null)
+            {
+                _zippedFile.Dispose();
+                _zippedFile = null;
+            }
         }
 
         //Reads the whole text of the file at the given path
@@ -422,6 +428,8 @@ namespace CommonTools.IO
                 entry.Extract(memoryStreamObj);
                 memoryStreamObj.Position = 0;
             }
+            else if (dataPath != null)
+                memoryStreamObj = new MemoryStream(File.ReadAllBytes(dataPath));
             return memoryStreamObj;
         }
 
@@ -441,11 +449,11 @@ namespace CommonTools.IO
                     throw new System.ArgumentNullException("File not found inside the Zipped Folder. Zip Entry is Null...");
                 }
 
-                if (!Directory.Exists(_strDataFolderAbsolutePath + Constants.CharBackSlash + Constants.Data))
+                if (!Directory.Exists(Path.Combine(_strDataFolderAbsolutePath, Constants.Data)))
                 {
-                    Directory.CreateDirectory(_strDataFolderAbsolutePath + Constants.CharBackSlash + Constants.Data);
+                    Directory.CreateDirectory(Path.Combine(_strDataFolderAbsolutePath, Constants.Data));
                 }
-                entry.Extract(_strDataFolderAbsolutePath + Constants.CharBackSlash + Constants.Data, ExtractExistingFileAction.OverwriteSilently);
+                entry.Extract(Path.Combine(_strDataFolderAbsolutePath, Constants.Data), ExtractExistingFileAction.OverwriteSilently);
             }
         }
 
