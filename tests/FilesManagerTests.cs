@@ -64,6 +64,7 @@ namespace CommonTools.IO.Tests
                 zip.AddEntry("bricks/a.xml", "<item value='2'/>");
                 zip.AddEntry("bricks/b.txt", Encoding.ASCII.GetBytes(text));
                 zip.AddEntry("model/c.xml", "<item/>");
+                zip.AddEntry("bricks2/d.xml", "<item/>");
                 zip.Save(Path.Combine(_dataFolder, "data.zip"));
             }
         }
@@ -215,6 +216,7 @@ namespace CommonTools.IO.Tests
             Assert.True(filesManager.IsDirectoryExist(Path.Combine(_dataFolder, "data", "bricks") + "/"));
             Assert.False(filesManager.IsDirectoryExist(DataFile("a.xml")));
             Assert.True(filesManager.IsDirectory(Path.Combine(_dataFolder, "data", "model")));
+            Assert.False(filesManager.IsDirectory(DataFile("a.xml")));
             Assert.False(filesManager.IsDirectory(Path.Combine(_dataFolder, "data", "none")));
         }
 
@@ -233,6 +235,7 @@ namespace CommonTools.IO.Tests
                 null, new Url(typeof(FilesManager).Assembly.CodeBase));
             string name = "ctio-" + Guid.NewGuid().ToString("N");
             Assert.Equal(name, filesManager.ExtractFileToIsoLatedStorage(DataFile("b.txt"), name)[1]);
+            Assert.Throws<DirectoryNotFoundException>(() => filesManager.ExtractFileToIsoLatedStorage(DataFile("b.txt"), "none/" + name));
             string randomName = filesManager.ExtractFileToIsoLatedStorage(DataFile("b.txt"))[1];
             foreach (string fileName in new[] { name, randomName })
             {

@@ -282,7 +282,7 @@ namespace CommonTools.IO
 
                 foreach (ZipEntry ze in zippedFile)
                 {
-                    if (!ze.IsDirectory && ze.ToString().Contains(dataPath))
+                    if (!ze.IsDirectory && ze.ToString().StartsWith("ZipEntry::" + dataPath + "/"))
                     {
                         string stringToReplace = "ZipEntry::" + dataPath + "/";
                         string filePath = ze.ToString().Replace(stringToReplace, dataFolderPath + Constants.CharBackSlash);
@@ -485,6 +485,7 @@ namespace CommonTools.IO
             }
             catch (Exception e)
             {
+                throw;
             }
             return fileNameArray;
         }
@@ -515,7 +516,7 @@ namespace CommonTools.IO
 
             }
             catch (Exception e)
-            { }
+            { throw; }
             return fileNameArray;
         }
 
@@ -610,7 +611,7 @@ namespace CommonTools.IO
                 zipEntryDatapath = zipEntryDatapath.Contains(Constants.DatawithEscChar) ? zipEntryDatapath.Replace(Constants.DatawithEscChar, string.Empty) : zipEntryDatapath;
                 foreach (ZipEntry entry in zippedFile)
                 {
-                    if (entry.ToString().Contains(zipEntryDatapath))
+                    if (entry.ToString().StartsWith("ZipEntry::" + zipEntryDatapath.TrimEnd('/') + "/"))
                     {
                         isDataPathDir = true;
                         break;
