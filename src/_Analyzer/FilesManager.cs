@@ -280,11 +280,11 @@ namespace CommonTools.IO
                 dataPath = dataPath.Contains(Constants.CharBackSlash) ? dataPath.Replace(Constants.CharBackSlash, "/") : dataPath;
                 dataPath = dataPath.Contains(Constants.DatawithEscChar) ? dataPath.Replace(Constants.DatawithEscChar, string.Empty) : dataPath;
 
+                string stringToReplace = "ZipEntry::" + dataPath + "/";
                 foreach (ZipEntry ze in zippedFile)
                 {
-                    if (!ze.IsDirectory && ze.ToString().StartsWith("ZipEntry::" + dataPath + "/"))
+                    if (!ze.IsDirectory && ze.ToString().StartsWith(stringToReplace))
                     {
-                        string stringToReplace = "ZipEntry::" + dataPath + "/";
                         string filePath = ze.ToString().Replace(stringToReplace, dataFolderPath + Constants.CharBackSlash);
 
                         dataFilesAbsolutePath.Add(filePath);
