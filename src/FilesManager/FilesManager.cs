@@ -19,7 +19,7 @@ namespace CommonTools.IO
 {
     public class FilesManager : IFilesManager
     {
-        int _iStringZeroLentgh = 0;
+        int _iStringZeroLength = 0;
         int _iNoitem = 0;
         const string _APP_DATA_KEY = "Data";
         const string _DEFAULT_VENDOR_NAME = "Zallanex Electric";
@@ -66,7 +66,7 @@ namespace CommonTools.IO
         private ZipFile _zippedFile;
         #endregion
 
-        #region "ZepFile"
+        #region "ZipFile"
         ZipFile zippedFile
         {
             get
@@ -555,17 +555,17 @@ namespace CommonTools.IO
             bool isFileExist = false;
             if (!String.IsNullOrEmpty(dataPath) && zippedFile != null)
             {
-                string dataPathFormDataFolder = dataPath.Substring(dataPath.IndexOf(Constants.Data));
-                if (dataPathFormDataFolder.Contains(Constants.ExtraDataParameterModel))
+                string dataPathFromDataFolder = dataPath.Substring(dataPath.IndexOf(Constants.Data));
+                if (dataPathFromDataFolder.Contains(Constants.ExtraDataParameterModel))
                 {
-                    dataPathFormDataFolder = dataPathFormDataFolder.Replace(Constants.ExtraDataParameterModel, string.Empty);
+                    dataPathFromDataFolder = dataPathFromDataFolder.Replace(Constants.ExtraDataParameterModel, string.Empty);
                 }
-                else if (dataPathFormDataFolder.Contains(Constants.ParameterModel))
+                else if (dataPathFromDataFolder.Contains(Constants.ParameterModel))
                 {
-                    dataPathFormDataFolder = dataPathFormDataFolder.Replace(Constants.ParameterModel, string.Empty);
+                    dataPathFromDataFolder = dataPathFromDataFolder.Replace(Constants.ParameterModel, string.Empty);
                 }
 
-                string zipEntryDatapath = dataPathFormDataFolder.Contains(Constants.CharBackSlash) ? dataPathFormDataFolder.Replace(Constants.CharBackSlash, "/") : dataPathFormDataFolder;
+                string zipEntryDatapath = dataPathFromDataFolder.Contains(Constants.CharBackSlash) ? dataPathFromDataFolder.Replace(Constants.CharBackSlash, "/") : dataPathFromDataFolder;
                 zipEntryDatapath = zipEntryDatapath.Contains(Constants.DatawithEscChar) ? zipEntryDatapath.Replace(Constants.DatawithEscChar, string.Empty) : zipEntryDatapath;
                 if (zippedFile[zipEntryDatapath] != null)
                 {
@@ -583,8 +583,8 @@ namespace CommonTools.IO
             bool isExist = false;
             if (!String.IsNullOrEmpty(dataPath) && zippedFile != null)
             {
-                string dataPathFormDataFolder = dataPath.Substring(dataPath.IndexOf(Constants.Data));
-                string zipEntryDatapath = dataPathFormDataFolder.Contains(Constants.CharBackSlash) ? dataPathFormDataFolder.Replace(Constants.CharBackSlash, "/") : dataPathFormDataFolder;
+                string dataPathFromDataFolder = dataPath.Substring(dataPath.IndexOf(Constants.Data));
+                string zipEntryDatapath = dataPathFromDataFolder.Contains(Constants.CharBackSlash) ? dataPathFromDataFolder.Replace(Constants.CharBackSlash, "/") : dataPathFromDataFolder;
                 zipEntryDatapath = zipEntryDatapath.Contains(Constants.DatawithEscChar) ? zipEntryDatapath.Replace(Constants.DatawithEscChar, string.Empty) : zipEntryDatapath;
                 ZipEntry entry = zippedFile[zipEntryDatapath];
                 if (entry != null && entry.IsDirectory)
@@ -606,8 +606,8 @@ namespace CommonTools.IO
             bool isDataPathDir = false;
             if (!String.IsNullOrEmpty(dataPath) && zippedFile != null)
             {
-                string dataPathFormDataFolder = dataPath.Substring(dataPath.IndexOf(Constants.Data));
-                string zipEntryDatapath = dataPathFormDataFolder.Contains(Constants.CharBackSlash) ? dataPathFormDataFolder.Replace(Constants.CharBackSlash, "/") : dataPathFormDataFolder;
+                string dataPathFromDataFolder = dataPath.Substring(dataPath.IndexOf(Constants.Data));
+                string zipEntryDatapath = dataPathFromDataFolder.Contains(Constants.CharBackSlash) ? dataPathFromDataFolder.Replace(Constants.CharBackSlash, "/") : dataPathFromDataFolder;
                 zipEntryDatapath = zipEntryDatapath.Contains(Constants.DatawithEscChar) ? zipEntryDatapath.Replace(Constants.DatawithEscChar, string.Empty) : zipEntryDatapath;
                 foreach (ZipEntry entry in zippedFile)
                 {
@@ -632,7 +632,7 @@ namespace CommonTools.IO
         {
             bool removeAll = false;
             int filesDeleted = _iNoitem;
-            if (brickFullId.Length == _iStringZeroLentgh)
+            if (brickFullId.Length == _iStringZeroLength)
             {
                 removeAll = true;
             }
