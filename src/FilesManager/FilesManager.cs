@@ -424,7 +424,6 @@ namespace CommonTools.IO
                 {
                     throw new System.ArgumentNullException("File not found inside the Zipped Folder. Zip Entry is Null...");
                 }
-                memoryStreamObj = new MemoryStream();
                 entry.Extract(memoryStreamObj);
                 memoryStreamObj.Position = 0;
             }
